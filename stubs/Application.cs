@@ -192,29 +192,22 @@ namespace Agilent.SA.Application
 	}
 
 	/// <summary>
-	/// Creates the states of its factories, at once or when it is disposed.
+	/// Creates the states of the factories added to it.
 	/// </summary>
 	public class StateFactoryManager : IDisposable
 	{
-		private readonly ArrayList _pending = new ArrayList();
-
 		public StateFactoryManager(DataDictionary dataDictionary, object scpiExtender)
 		{
 		}
 
-		public void Add(IStateFactory factory, bool createNow)
+		public void Add(IStateFactory factory, bool createStates)
 		{
-			if (createNow)
+			if (createStates)
 				factory.CreateStates();
-			else
-				_pending.Add(factory);
 		}
 
 		public void Dispose()
 		{
-			foreach (IStateFactory factory in _pending)
-				factory.CreateStates();
-			_pending.Clear();
 		}
 	}
 

@@ -55,17 +55,15 @@ namespace Agilent.SA.InstInterfaces
 	{
 		private class SystemDataService : ISystemDataService
 		{
+			public SystemDataService()
+			{
+				DataDictionary["PlatformDatabase"] = new Hashtable();
+			}
+
 			public DataDictionary DataDictionary { get; } = new DataDictionary();
 		}
 
-		private static readonly SystemDataService _systemData = CreateSystemData();
-
-		private static SystemDataService CreateSystemData()
-		{
-			SystemDataService systemData = new SystemDataService();
-			systemData.DataDictionary["PlatformDatabase"] = new Hashtable();
-			return systemData;
-		}
+		private static readonly SystemDataService _systemData = new SystemDataService();
 
 		public static T GetService<T>() where T : class
 		{

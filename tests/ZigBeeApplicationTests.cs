@@ -26,19 +26,19 @@ namespace ZigBee.Tests
 			return app;
 		}
 
-		private static IEnumParameter Enum(ZigBeeApplication app, string name)
+		private static IEnumParameter EnumState(ZigBeeApplication app, string name)
 		{
 			return (IEnumParameter)app.DataDictionary[name];
 		}
 
 		private static bool StandardsDisabled(ZigBeeApplication app)
 		{
-			IEnumParameter radioStd = Enum(app, Names.RadioStandard);
-			IEnumParameter presetTo = Enum(app, Names.DigitalDemodPresetTo);
-			foreach (DigitalDemodRadioStandard std in System.Enum.GetValues(typeof(DigitalDemodRadioStandard)))
+			IEnumParameter radioStd = EnumState(app, Names.RadioStandard);
+			IEnumParameter presetTo = EnumState(app, Names.DigitalDemodPresetTo);
+			foreach (DigitalDemodRadioStandard std in Enum.GetValues(typeof(DigitalDemodRadioStandard)))
 				if (radioStd.GetEnumMemberInfo(std).Enabled)
 					return false;
-			foreach (DigitalDemodMeasConfig config in System.Enum.GetValues(typeof(DigitalDemodMeasConfig)))
+			foreach (DigitalDemodMeasConfig config in Enum.GetValues(typeof(DigitalDemodMeasConfig)))
 				if (presetTo.GetEnumMemberInfo(config).Enabled)
 					return false;
 			return true;
@@ -52,7 +52,7 @@ namespace ZigBee.Tests
 		{
 			ZigBeeApplication app = Load(measName);
 
-			IEnumParameter dataSource = Enum(app, "Data Source");
+			IEnumParameter dataSource = EnumState(app, "Data Source");
 			Assert.Equal(dataSourceEnabled, dataSource.Enabled);
 			Assert.Equal(DataSourceSoapp.Measured, dataSource.Value);
 			foreach (string name in new[] { "EVM", "ACP", "CCDF", "Channel Power", "SEM" })
@@ -71,7 +71,7 @@ namespace ZigBee.Tests
 			ISystemDataService systemData = InstrumentServiceProvider.GetService<ISystemDataService>();
 			Assert.Empty(systemData.DataDictionary.SafeGet<Hashtable>("PlatformDatabase"));
 			Assert.True(StandardsDisabled(app));
-			Assert.Equal(DigitalDemodRadioStandard.IEEE802_15_4, Enum(app, Names.RadioStandard).DefaultValue);
+			Assert.Equal(DigitalDemodRadioStandard.IEEE802_15_4, EnumState(app, Names.RadioStandard).DefaultValue);
 			Assert.Null(app.CurrentMeasurement);
 			Assert.False(app.SelectMeasurement("EVM"));
 		}
@@ -81,7 +81,7 @@ namespace ZigBee.Tests
 		{
 			ZigBeeApplication app = Load("EVM");
 			RefusingLicenseHandler handler = (RefusingLicenseHandler)LicenseHandlerHelper.GetLicenseHandler();
-			Action enableStandard = () => Enum(app, Names.RadioStandard).GetEnumMemberInfo(DigitalDemodRadioStandard.ZWaveR3).Enabled = true;
+			Action enableStandard = () => EnumState(app, Names.RadioStandard).GetEnumMemberInfo(DigitalDemodRadioStandard.ZWaveR3).Enabled = true;
 
 			enableStandard();
 			app.Preset(false);
@@ -138,20 +138,20 @@ namespace ZigBee.Tests
 				app.DataDictionary[gain] = new RelativeAmplitudeParameter { Enabled = gain != "ExtGainPreampDb" };
 			app.DataDictionary["ExtGainEnum"] = new EnumParameter(ExtGain.ExtBts);
 			app.DataDictionary["Microwave Path Control"] = new EnumParameter(MicrowavePathEnum.Standard);
-			Enum(app, "Ext Gain Value Select").Value = ExtGain.ExtMs;
+			EnumState(app, "Ext Gain Value Select").Value = ExtGain.ExtMs;
 
 			app.Start();
 
 			foreach (string gain in gains)
 				Assert.Equal(gain == "ExtGainPreampDb", ((IRelativeAmplitudeParameter)app.DataDictionary[gain]).Enabled);
-			Assert.Equal(ExtGain.ExtPreamp, Enum(app, "ExtGainEnum").Value);
-			Assert.Equal(MicrowavePathEnum.Auto, Enum(app, "Microwave Path Control").Value);
-			Assert.Equal(ExtGain.ExtPreamp, Enum(app, "Ext Gain Value Select").Value);
+			Assert.Equal(ExtGain.ExtPreamp, EnumState(app, "ExtGainEnum").Value);
+			Assert.Equal(MicrowavePathEnum.Auto, EnumState(app, "Microwave Path Control").Value);
+			Assert.Equal(ExtGain.ExtPreamp, EnumState(app, "Ext Gain Value Select").Value);
 
 			ZigBeeApplication bare = Load("EVM");
-			Enum(bare, "Ext Gain Value Select").Value = ExtGain.ExtMs;
+			EnumState(bare, "Ext Gain Value Select").Value = ExtGain.ExtMs;
 			bare.Start();
-			Assert.Equal(ExtGain.ExtPreamp, Enum(bare, "Ext Gain Value Select").Value);
+			Assert.Equal(ExtGain.ExtPreamp, EnumState(bare, "Ext Gain Value Select").Value);
 		}
 
 		[Fact]
