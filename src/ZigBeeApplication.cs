@@ -69,7 +69,7 @@ namespace Agilent.SA.ZigBee
             // The ApplicationVersion setting becomes the suffix of the "SRCOMMS." string that each
             // measurement receives in ConstructRelationWithMac.
             AssemblySettings setting = new AssemblySettings();
-			string filterFile = setting["ApplicationVersion"];
+			string applicationVersion = setting["ApplicationVersion"];
 
 			// check platform licensing
 			GetPlatformInformation();
@@ -101,7 +101,7 @@ namespace Agilent.SA.ZigBee
                 
             }
 
-            string appVer = "SRCOMMS." + filterFile;
+            string appVer = "SRCOMMS." + applicationVersion;
             
 			// The measurement fields must exist before SetDefaultOrSelectedMeasurement, and before
 			// SetMeasurementLicense looks them up by name.
